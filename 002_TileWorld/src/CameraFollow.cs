@@ -30,8 +30,8 @@ public class CameraFollow : MonoBehaviour
 	{
 		this.oldGoalPosition = this.transform.position;
 		// Derives how far back along z the camera sits to centre the target; eulerAngles are in
-		// degrees while Mathf.Tan expects radians.
-		this.zOffset = this.transform.position.y/Mathf.Tan(this.transform.rotation.eulerAngles.x);
+		// degrees, converted to the radians Mathf.Tan expects.
+		this.zOffset = this.transform.position.y/Mathf.Tan(this.transform.rotation.eulerAngles.x*Mathf.Deg2Rad);
 	}
 
 	private void Update()

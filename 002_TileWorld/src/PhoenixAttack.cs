@@ -61,7 +61,7 @@ public class PhoenixAttack : MonoBehaviour {
         } else {  //collision with a domino... if it's standing, then topple it over if applicable
             DominoData dData = other.GetComponent<DominoData>();
             // Only standing pieces are pushed, and at most one per second for the whole phoenix.
-            if (dData != null && dData.dominoState == DominoState.Still && allowToppling) {
+            if (dData != null && dData.dominoState == DominoState.Standing && allowToppling) {
                 // Pushes opposite to the phoenix's facing.
                 other.GetComponent<Rigidbody>().AddForce(transform.forward.normalized * -220);
                 StartCoroutine(DelayToppling());

@@ -31,7 +31,7 @@ public class SnapToCheckpoint : MonoBehaviour
 
 	private void JumpToCheckpoint()
 	{
-		this.zOffset = this.transform.position.y/Mathf.Tan(this.transform.rotation.eulerAngles.x);
+		this.zOffset = this.transform.position.y/Mathf.Tan(this.transform.rotation.eulerAngles.x*Mathf.Deg2Rad);
 		this.goalPosition = PersistentSingleton<GameController>.inst.currentCheckpoint;
 		this.goalPosition.y = this.transform.position.y;
 		this.goalPosition.z += this.zOffset;

@@ -1,0 +1,3 @@
+public enum DialogType {
+    NoTime, ReadyQuestion, Pause, Exit
+}

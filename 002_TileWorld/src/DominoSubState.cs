@@ -1,0 +1,4 @@
+[System.Serializable]
+public enum DominoSubState {
+    None, Floating_BasePosition, Floating_ReadyToShoot, Floating_Free
+}

@@ -1,0 +1,93 @@
+// Stand-in for Unity (not the engine): the UI parts (UnityEngine.UI, UnityEngine.Events) and
+// the scene manager, as plain state.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        internal override bool NeedsRectTransform { get { return true; } }
+        public int sortingOrder;
+        public RenderMode renderMode;
+    }
+
+    public class CanvasGroup : Component
+    {
+        internal override bool NeedsRectTransform { get { return true; } }
+        public float alpha = 1f;
+        public bool interactable = true, blocksRaycasts = true;
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+        internal UnityEvent Copy() { UnityEvent e = new UnityEvent(); e.listeners.AddRange(listeners); return e; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        internal override bool NeedsRectTransform { get { return true; } }
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public TextAnchor alignment;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class RawImage : Graphic { public Texture texture; }
+
+    public class Button : Behaviour
+    {
+        internal override bool NeedsRectTransform { get { return true; } }
+        public bool interactable = true;
+        public Events.UnityEvent onClick = new Events.UnityEvent();
+        /// <summary>What a tap on the button does: the listeners run when it is active and interactable.</summary>
+        public void Press() { if (enabled && interactable && gameObject.activeInHierarchy) onClick.Invoke(); }
+    }
+
+    public class HorizontalLayoutGroup : Behaviour
+    {
+        internal override bool NeedsRectTransform { get { return true; } }
+        public bool childForceExpandHeight = true, childForceExpandWidth = true;
+        public TextAnchor childAlignment;
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        internal override bool NeedsRectTransform { get { return true; } }
+        public RectTransform content;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        public static void LoadScene(int index) { Application.LoadLevel(index); }
+    }
+}
