@@ -38,20 +38,22 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag, angularDrag = 0.05f;
+        public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
         public bool useGravity = true, isKinematic;
         public CollisionDetectionMode collisionDetectionMode;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
+        // Forces of every mode wait for the next physics step, as in Unity.
+        Vector3 pendingVelocity, pendingAngular;
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { pendingVelocity += Change(force, mode); }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { pendingAngular += Change(torque, mode); }
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
         public void MovePosition(Vector3 p) { transform.position = p; }
         public void MoveRotation(Quaternion q) { transform.rotation = q; }
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; pendingVelocity = Vector3.zero; pendingAngular = Vector3.zero; }
         public void WakeUp() { }
 
         Vector3 Change(Vector3 f, ForceMode mode)
@@ -68,6 +70,9 @@ namespace UnityEngine
         internal void Integrate(float dt)
         {
             if (isKinematic) return;
+            velocity += pendingVelocity; angularVelocity += pendingAngular;
+            pendingVelocity = Vector3.zero; pendingAngular = Vector3.zero;
+            angularVelocity = Vector3.ClampMagnitude(angularVelocity, maxAngularVelocity);
             velocity *= Mathf.Clamp01(1f - drag * dt);
             angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
             transform.position += velocity * dt;
