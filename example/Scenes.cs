@@ -253,7 +253,8 @@ public static class Scenes
         MainCamera(new Vector3(0f, 10f, 10f));
         LevelStartCanvas();
         GameObject ui = Obj("UICanvas", null, typeof(Canvas));
-        Obj("PauseButton", ui.transform, typeof(Button), typeof(PauseGame));
+        GameObject pause = Obj("PauseButton", ui.transform, typeof(Button), typeof(PauseGame));
+        pause.GetComponent<Button>().onClick.AddListener(pause.GetComponent<PauseGame>().CallPauseDialog);
         Obj("Time", ui.transform, typeof(Text), typeof(TimeCounter));
         DominoRow(DominoType.Pushable, Vector3.up * 0.5f, 1, 0f, Effect("PushableGlow"));
         DominoRow(DominoType.Standard, new Vector3(0f, 0.5f, 1.5f), 4, 1.5f);
