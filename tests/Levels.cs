@@ -26,6 +26,14 @@ public static class Levels
         return data;
     }
 
+    /// <summary>A domino that floats once toppled, until tapped.</summary>
+    public static DominoData_Shootable Floater(string name, Vector3 position)
+    {
+        DominoData_Shootable floater = Domino<DominoData_Shootable>(name, position, DominoType.Floater);
+        floater.nextInLine = floater.gameObject;
+        return floater;
+    }
+
     public static GameObject Marker(string name, Vector3 position, params Type[] components)
     {
         GameObject go = Scenes.Obj(name, null, components);
