@@ -70,7 +70,6 @@ namespace UnityEngine
         {
             Input.mousePosition = screenPosition;
             Input.buttonDown = held && !mouseHeld;
-            Input.buttonUp = !held && mouseHeld;
             Input.button = held;
             mouseHeld = held;
         }
@@ -113,7 +112,7 @@ namespace UnityEngine
                 if (inv.owner) Send(inv.owner, inv.method, null);
             }
             ForEachBehaviour(c => { if (c.started) Send(c, "LateUpdate", null); });
-            Input.buttonDown = false; Input.buttonUp = false;
+            Input.buttonDown = false;
             foreach (KeyValuePair<Object, float> d in pendingDestroys.ToArray())
                 if (Time.time >= d.Value) { pendingDestroys.Remove(d); DestroyNow(d.Key); }
             SwitchScene();
@@ -177,7 +176,7 @@ namespace UnityEngine
                 Behaviour b = c as Behaviour;
                 if (b != null && b.awoken && b.enabledFlag) Send(b, "OnDisable", null);
                 MonoBehaviour m = c as MonoBehaviour;
-                if (m != null) StopCoroutines(m, null);
+                if (m != null) StopCoroutines(m);
             }
         }
 
@@ -235,10 +234,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == (object)owner && (routine == null || co.stack.Contains(routine))) co.done = true;
+                if (co.owner == (object)owner) co.done = true;
         }
 
         static void TickCoroutines()
@@ -304,7 +303,7 @@ namespace UnityEngine
                 if (b != null && b.awoken && b.enabledFlag && c.go.activeInHierarchy && c.go.InScene) Send(b, "OnDisable", null);
                 if (c.awoken) Send(c, "OnDestroy", null);
                 MonoBehaviour m = c as MonoBehaviour;
-                if (m != null) StopCoroutines(m, null);
+                if (m != null) StopCoroutines(m);
                 c.destroyed = true;
                 c.go.components.Remove(c);
                 return;
@@ -319,7 +318,7 @@ namespace UnityEngine
             {
                 if (c.awoken) Send(c, "OnDestroy", null);
                 MonoBehaviour m = c as MonoBehaviour;
-                if (m != null) StopCoroutines(m, null);
+                if (m != null) StopCoroutines(m);
             }
             foreach (Component c in go.components) c.destroyed = true;
             go.destroyed = true;
@@ -343,7 +342,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<Component> copies, Transform parent)
         {
             GameObject dst = new GameObject(src.name, true);
-            dst.tag = src.tag; dst.layer = src.layer; dst.active = src.active;
+            dst.tag = src.tag; dst.active = src.active;
             if (src.transform is RectTransform) dst.UseRectTransform();
             Transform t = dst.transform;
             t.localPos = src.transform.localPos; t.localRot = src.transform.localRot; t.localScl = src.transform.localScl;
@@ -372,7 +371,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = t.Assembly == engine || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false);
+                    bool serialized = t.Assembly == engine || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false));
                     if (serialized) f.SetValue(dst, MapValue(f.GetValue(src), map));
                 }
             }
@@ -426,7 +425,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        static float scaledTime, unscaled, scale = 1f, delta, unscaledDelta;
+        static float scaledTime, unscaled, scale = 1f, delta;
         static int frames;
         internal static bool inFixedStep;
         public static float fixedDeltaTime = 0.02f;
@@ -434,30 +433,25 @@ namespace UnityEngine
         public static float time { get { return scaledTime; } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : delta; } }
         public static float unscaledTime { get { return unscaled; } }
-        public static float unscaledDeltaTime { get { return unscaledDelta; } }
         public static float realtimeSinceStartup { get { return unscaled; } }
-        public static int frameCount { get { return frames; } }
         public static int renderedFrameCount { get { return frames; } }
         internal static void Advance(float step)
         {
-            unscaledDelta = step;
             unscaled += step;
             delta = step * scale;
             scaledTime += delta;
             frames++;
         }
-        internal static void Reset() { scaledTime = 0; unscaled = 0; scale = 1f; delta = 0; unscaledDelta = 0; frames = 0; }
+        internal static void Reset() { scaledTime = 0; unscaled = 0; scale = 1f; delta = 0; frames = 0; }
     }
 
     public static class Input
     {
-        internal static bool buttonDown, buttonUp, button;
+        internal static bool buttonDown, button;
         public static Vector3 mousePosition;
         public static bool GetMouseButtonDown(int b) { return b == 0 && buttonDown; }
-        public static bool GetMouseButtonUp(int b) { return b == 0 && buttonUp; }
         public static bool GetMouseButton(int b) { return b == 0 && button; }
-        public static int touchCount { get { return button ? 1 : 0; } }
-        internal static void Reset() { buttonDown = buttonUp = button = false; mousePosition = Vector3.zero; }
+        internal static void Reset() { buttonDown = button = false; mousePosition = Vector3.zero; }
     }
 
     public static class Application
@@ -473,14 +467,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(Convert.ToString(message)); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
         static void Write(string line) { Engine.log.Add(line); if (Engine.echoLog) Console.WriteLine(line); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public struct Resolution { public int width, height; }
@@ -490,8 +479,7 @@ namespace UnityEngine
         public static int width, height;
         /// <summary>The device's own screen size; a setting of the host.</summary>
         public static Resolution currentResolution;
-        public static bool fullScreen = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
         internal static void Reset() { width = 1280; height = 720; currentResolution = new Resolution { width = 1280, height = 720 }; }
         static Screen() { Reset(); }
     }

@@ -20,10 +20,6 @@ namespace UnityEngine
         {
             return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
         }
-        public bool Contains(Vector3 p)
-        {
-            return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-        }
     }
 
     public struct RaycastHit
@@ -42,19 +38,12 @@ namespace UnityEngine
         public bool useGravity = true, isKinematic;
         public CollisionDetectionMode collisionDetectionMode;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Forces of every mode wait for the next physics step, as in Unity.
         Vector3 pendingVelocity, pendingAngular;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { pendingVelocity += Change(force, mode); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { pendingAngular += Change(torque, mode); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; pendingVelocity = Vector3.zero; pendingAngular = Vector3.zero; }
-        public void WakeUp() { }
 
         Vector3 Change(Vector3 f, ForceMode mode)
         {
@@ -166,13 +155,6 @@ namespace UnityEngine
             hit = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = this };
             return true;
         }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-        internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
     }
 
     public class MeshCollider : Collider

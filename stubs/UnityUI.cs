@@ -6,20 +6,17 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
         internal override bool NeedsRectTransform { get { return true; } }
         public int sortingOrder;
-        public RenderMode renderMode;
     }
 
     public class CanvasGroup : Component
     {
         internal override bool NeedsRectTransform { get { return true; } }
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -49,8 +46,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public TextAnchor alignment;
     }
 
     public class Image : Graphic
@@ -58,8 +53,6 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public float fillAmount = 1f;
     }
-
-    public class RawImage : Graphic { public Texture texture; }
 
     public class Button : Behaviour
     {
@@ -75,12 +68,6 @@ namespace UnityEngine.UI
         internal override bool NeedsRectTransform { get { return true; } }
         public bool childForceExpandHeight = true, childForceExpandWidth = true;
         public TextAnchor childAlignment;
-    }
-
-    public class ScrollRect : Behaviour
-    {
-        internal override bool NeedsRectTransform { get { return true; } }
-        public RectTransform content;
     }
 }
 

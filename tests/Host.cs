@@ -36,6 +36,14 @@ public static class Host
         Scenes.Register();
     }
 
+    /// <summary>A new start of the game over the same save folder, as after quitting it.</summary>
+    public static void Restart()
+    {
+        string folder = Application.persistentDataPath;
+        Fresh();
+        Application.persistentDataPath = folder;
+    }
+
     /// <summary>The main menu, then the level built by the given builder as build index 2 or more.</summary>
     public static void StartLevel(Action level = null, int buildIndex = 2, bool pressStart = true)
     {

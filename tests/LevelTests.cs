@@ -95,9 +95,7 @@ public class LevelTests
         Assert.Empty(Host.Notices());
         Assert.Equal(1f, Time.timeScale);
 
-        string folder = Application.persistentDataPath;
-        Host.Fresh();
-        Application.persistentDataPath = folder;
+        Host.Restart();
         SaveLoad.Load();
         Assert.Equal(39, LevelCounter.lives);
     }

@@ -68,10 +68,8 @@ public class StartAndSaveTests
         LevelCounter.levelsData[3].bestScore = 4200;
         LevelCounter.levelsData[3].trophy = TrophyType.Silver;
         SaveLoad.Save();
-        string folder = Application.persistentDataPath;
 
-        Host.Fresh();
-        Application.persistentDataPath = folder;
+        Host.Restart();
         Assert.Equal(40, LevelCounter.lives);
         bool loaded = false;
         SaveLoad.LoadCompleted raised = () => loaded = true;

@@ -44,9 +44,7 @@ public class StoreTests
         Assert.Equal(1, LevelCounter.worldKeys);
         Assert.Equal(7500, LevelCounter.dominos);
         Assert.Contains(Analytics.events, e => e.Key == "itemBought" && (string)e.Value["itemTypeBought"] == "worldKey");
-        string folder = Application.persistentDataPath;
-        Host.Fresh();
-        Application.persistentDataPath = folder;
+        Host.Restart();
         SaveLoad.Load();
         Assert.Equal(1, LevelCounter.worldKeys);
     }
