@@ -32,6 +32,8 @@ public class LevelTests
         Assert.Contains("Best Time: <color=cyan>01:15", Text("LevelData"));
         Assert.True(GameObject.Find("BronzeIcon").activeSelf);
         Assert.Empty(GameController.inst.standingStones);
+        Engine.Run(2f);
+        Assert.Equal(90f, GameController.inst.timeLeft);
 
         Host.Press("Start");
         Engine.Step();
@@ -46,6 +48,8 @@ public class LevelTests
     public void BossVideoPausesAndHidesTheCanvasesUntilItEnds()
     {
         Host.Fresh();
+        LevelCounter.levelsData[1].bestScore = 5000;
+        SaveLoad.Save();
         GameObject start = null, ui = null;
         Levels.Start(() =>
         {
@@ -62,6 +66,9 @@ public class LevelTests
         Assert.True(start.activeSelf);
         Assert.True(ui.activeSelf);
         Assert.Null(GameObject.Find("BossVideo"));
+        Engine.Step();
+        Assert.Contains("Best Score: <color=cyan>5 000", Text("LevelData"));
+        Assert.StartsWith("Reward: <b><color=yellow>20 dominos", Text("RewardSilver"));
     }
 
     [Fact]

@@ -7,15 +7,27 @@ using UnityEngine;
 /// </summary>
 public class LevelStart : MonoBehaviour
 {
-	IEnumerator Start()
+	void Start()
 	{
 		if (!LevelCounter.displayLevelStart)
 		{
 			StartLevel();
-			yield break;
 		}
-		// One frame later, after every label's Start, the labels on this canvas (TextLevelData,
-		// TextReward) refresh from the loaded save.
+	}
+
+	// Whenever the canvas shows, at once or when a boss video ends, game time holds until Start
+	// is pressed (GatherData lets it run), and the labels refresh from the save.
+	void OnEnable()
+	{
+		if (!LevelCounter.displayLevelStart) return;
+		Time.timeScale = 0f;
+		StartCoroutine(LoadSave());
+	}
+
+	// One frame later, after every label's Start, the labels on this canvas (TextLevelData,
+	// TextReward) refresh from the loaded save.
+	IEnumerator LoadSave()
+	{
 		yield return null;
 		SaveLoad.Load();
 	}
