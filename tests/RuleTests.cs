@@ -10,15 +10,27 @@ public class RuleTests
     public void LivesCounterStartsWhenLivesRunOutAndGivesTwentyWhenItIsDue()
     {
         Host.Fresh();
+        Host.StartLevel();
+        GameController.inst.ShowStore();
+        Engine.Step();
         LevelCounter.SetLives(1);
         LevelCounter.AddLives(-1);
         Assert.Equal(1, LevelCounter.livesLost);
-        Assert.NotEqual(0, LevelCounter.livesCounter);
-        long started = LevelCounter.livesCounter;
+        long started = LevelCounter.livesCounter - 1000;
+        LevelCounter.SetLivesCounter(started);
         LevelCounter.AddLives(-1);
         Assert.Equal(started, LevelCounter.livesCounter);
-        Assert.InRange(LevelCounter.SecondsPassedSinceLiveCounterLaunch(), 0, 2);
         Assert.Equal(-1, LevelCounter.lives);
+
+        // Lives traded in the store end the countdown; the next outage waits the full time.
+        LevelCounter.SetDominos(100);
+        Host.Buttons("StoreItem(Clone)").First().Press();
+        Host.Press("Trade");
+        Assert.Equal(9, LevelCounter.lives);
+        Assert.Equal(0, LevelCounter.livesCounter);
+        LevelCounter.AddLives(-9);
+        Assert.InRange(LevelCounter.SecondsPassedSinceLiveCounterLaunch(), 0, 2);
+        started = LevelCounter.livesCounter;
 
         LevelCounter.SetLivesCounter(started - LevelCounter.secondsToNewLives);
         LevelCounter.SecondsPassedSinceLiveCounterLaunch();

@@ -134,6 +134,14 @@ public class StoreTests
         store.ShowRewardedAd();
         Assert.StartsWith("You already watched the maximum of", LastNotice());
         Assert.Equal(15, LevelCounter.dominos);
+
+        // A save two days old: the count has started over, and the next video starts a new day.
+        long twoDaysAgo = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 2 * 24 * 3600;
+        LevelCounter.SetDailyRewardCounter(twoDaysAgo);
+        store.ShowRewardedAd();
+        Assert.Equal(30, LevelCounter.dominos);
+        Assert.Equal(1, LevelCounter.nbVideosWatched);
+        Assert.InRange(LevelCounter.dailyRewardCounter, twoDaysAgo + 2 * 24 * 3600 - 2, twoDaysAgo + 2 * 24 * 3600 + 2);
     }
 
     static void InventoryLevel()

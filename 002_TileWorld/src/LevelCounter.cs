@@ -36,8 +36,35 @@ public static class LevelCounter
 	/// When the lives ran out, in Unix seconds; 0 while the player has lives.
 	/// </summary>
 	public static long livesCounter;
+	/// <summary>
+	/// When the first video of the running 24 hours was counted, in Unix seconds; 0 before it.
+	/// </summary>
 	public static long dailyRewardCounter;
-	public static int nbVideosWatched;
+	static int videosWatched;
+	/// <summary>
+	/// Videos finished in the 24 hours from dailyRewardCounter; after those the count is 0 again,
+	/// and the next video counted starts a new 24 hours.
+	/// </summary>
+	public static int nbVideosWatched
+	{
+		get
+		{
+			if (dailyRewardCounter != 0 && DateTimeOffset.UtcNow.ToUnixTimeSeconds() - dailyRewardCounter >= 24 * 60 * 60)
+			{
+				videosWatched = 0;
+				dailyRewardCounter = 0;
+			}
+			return videosWatched;
+		}
+		set
+		{
+			if (dailyRewardCounter == 0 && value > 0)
+			{
+				dailyRewardCounter = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			}
+			videosWatched = value;
+		}
+	}
 	public static bool validGameCopy = true;
 	public static bool world1Unlocked = true;
 	public static bool world2Unlocked;
@@ -87,8 +114,12 @@ public static class LevelCounter
 	public static void SetLives(int value)
 	{
 		lives = value;
-		// Running out starts the countdown to the free lives.
-		if (lives <= 0 && livesCounter == 0)
+		// Running out starts the countdown to the free lives; lives back, by any route, clear it.
+		if (lives > 0)
+		{
+			livesCounter = 0;
+		}
+		else if (livesCounter == 0)
 		{
 			livesCounter = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
@@ -210,7 +241,6 @@ public static class LevelCounter
 		int passed = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - livesCounter);
 		if (passed >= secondsToNewLives)
 		{
-			livesCounter = 0;
 			SetLives(20);
 			SaveLoad.Save();
 		}
