@@ -40,6 +40,11 @@ public static class Program
         for (int frame = 0; frame < 1000 && (next == null || !next.enabled); frame++)
         {
             Engine.Step();
+            if (GameObject.Find("OK") != null)
+            {
+                Console.WriteLine("notice: " + GameObject.Find("InfoNotice(Clone)").GetComponentsInChildren<Text>()[0].text);
+                Press("OK");
+            }
             GameObject win = GameObject.Find("WinCanvas");
             if (win != null) next = win.transform.Find("Continue").GetComponent<Button>();
         }

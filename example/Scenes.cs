@@ -61,23 +61,30 @@ public static class Scenes
         notice.buttonExit = MakeButton("Exit", panel.transform);
         notice.buttonContinue = MakeButton("Continue", panel.transform);
         notice.buttonMainMenu = MakeButton("Menu", panel.transform);
+        // Saved hidden: the image and the buttons show when a caller activates them.
+        foreach (Transform part in panel.transform) part.gameObject.SetActive(part.name == "Text");
         return Engine.MakePrefab(root);
     }
 
     public static GameObject NoLivesPrefab()
     {
-        GameObject root = Obj("NoLives", null, typeof(Canvas));
+        GameObject root = Obj("NoLives", null, typeof(Canvas), typeof(MenuMethods));
         NoLives noLives = root.AddComponent<NoLives>();
         noLives.text = Label("Text", root.transform);
+        MenuMethods menuMethods = root.GetComponent<MenuMethods>();
+        Button quit = MakeButton("Quit", root.transform);
+        quit.onClick.AddListener(noLives.QuitToMainMenu);
+        quit.onClick.AddListener(() => menuMethods.LoadMainMenu(0));
         return Engine.MakePrefab(root);
     }
 
     public static GameObject StoreCanvasPrefab(GameObject infoNotice)
     {
-        GameObject root = Obj("StoreCanvas", null, typeof(Canvas), typeof(MenuManager));
+        GameObject root = Obj("StoreCanvas", null, typeof(Canvas), typeof(MenuManager), typeof(MenuMethods));
         GameObject store = Obj("Store", root.transform);
         Label("Title", store.transform, "Store");
-        MakeButton("Close", store.transform);
+        MenuMethods menuMethods = root.GetComponent<MenuMethods>();
+        MakeButton("Close", store.transform).onClick.AddListener(() => menuMethods.DeactivateObject(root));
         GameObject scrollView = Obj("ScrollView", store.transform);
         Obj("Scrollbar", scrollView.transform);
         GameObject viewport = Obj("Viewport", scrollView.transform);
@@ -119,7 +126,9 @@ public static class Scenes
         GameObject invalid = Obj("InvalidCopyNotice", null, typeof(Canvas));
         Label("Text", invalid.transform, "This copy of the game is not valid.");
         invalid.SetActive(false);
-        Obj("Preloader").AddComponent<OBBPreloader>().alphaVersionInvalid = invalid;
+        OBBPreloader preloader = Obj("Preloader").AddComponent<OBBPreloader>();
+        preloader.alphaVersionInvalid = invalid;
+        MakeButton("Quit", invalid.transform).onClick.AddListener(preloader.QuitGame);
     }
 
     static void MainMenu()
@@ -217,8 +226,9 @@ public static class Scenes
 
     public static GameObject WinCanvas()
     {
-        GameObject canvas = Obj("WinCanvas", null, typeof(Canvas), typeof(CanvasGroup));
+        GameObject canvas = Obj("WinCanvas", null, typeof(Canvas), typeof(CanvasGroup), typeof(MenuMethods));
         LevelWin win = canvas.AddComponent<LevelWin>();
+        MenuMethods menuMethods = canvas.GetComponent<MenuMethods>();
         win.trophyImage = (RectTransform)Obj("Trophy", canvas.transform, typeof(Image)).transform;
         win.ribbon = (RectTransform)Obj("Ribbon", canvas.transform, typeof(Image)).transform;
         win.ribbonText = Label("RibbonText", win.ribbon);
@@ -238,12 +248,30 @@ public static class Scenes
         win.bonusPenalty = Obj("BonusPenalty", canvas.transform, typeof(Text)).AddComponent<ScaleAndPopText>();
         win.totalScore = Obj("TotalScore", canvas.transform, typeof(Text)).AddComponent<ScaleAndPopText>();
         win.reward = Obj("Reward", canvas.transform, typeof(Text)).AddComponent<ScaleAndPopText>();
-        win.buttonContinue = MakeButton("Continue", canvas.transform).gameObject;
+        Button next = MakeButton("Continue", canvas.transform);
+        next.onClick.AddListener(menuMethods.ExitConfirmed);
+        win.buttonContinue = next.gameObject;
         win.buttonContinue.AddComponent<CanvasGroup>();
-        win.buttonStore = MakeButton("Store", canvas.transform).gameObject;
+        Button store = MakeButton("Store", canvas.transform);
+        store.onClick.AddListener(menuMethods.ShowStore);
+        win.buttonStore = store.gameObject;
         win.buttonStore.AddComponent<CanvasGroup>();
         canvas.SetActive(false);
         return canvas;
+    }
+
+    /// <summary>A trigger across the way whose notice prefab shows its OK button.</summary>
+    public static TriggerInfoNotice NoticeTrigger(Vector3 position, string text)
+    {
+        GameObject trigger = Obj("NoticeTrigger", null, typeof(BoxCollider));
+        trigger.transform.position = position;
+        trigger.GetComponent<BoxCollider>().isTrigger = true;
+        trigger.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.5f);
+        TriggerInfoNotice triggerNotice = trigger.AddComponent<TriggerInfoNotice>();
+        triggerNotice.infoNotice = InfoNoticePrefab();
+        triggerNotice.infoNotice.GetComponent<InfoNotice>().buttonOK.gameObject.SetActive(true);
+        triggerNotice.text = text;
+        return triggerNotice;
     }
 
     /// <summary>One short level: a pushable start domino, four plain ones, the portal behind them.</summary>
@@ -258,6 +286,7 @@ public static class Scenes
         Obj("Time", ui.transform, typeof(Text), typeof(TimeCounter));
         DominoRow(DominoType.Pushable, Vector3.up * 0.5f, 1, 0f, Effect("PushableGlow"));
         DominoRow(DominoType.Standard, new Vector3(0f, 0.5f, 1.5f), 4, 1.5f);
+        NoticeTrigger(new Vector3(0f, 0.5f, 7f), "The portal is ahead:NEWthe last domino must enter it.");
         GameObject portal = Obj("Portal", null, typeof(BoxCollider));
         portal.transform.position = new Vector3(0f, 0.5f, 8f);
         portal.GetComponent<BoxCollider>().isTrigger = true;

@@ -396,8 +396,29 @@ namespace UnityEngine
                 return copy;
             }
             Events.UnityEvent unityEvent = value as Events.UnityEvent;
-            if (unityEvent != null) return unityEvent.Copy();
+            if (unityEvent != null) return unityEvent.Copy(call => MapListener(call, map));
             return value;
+        }
+
+        // A listener on an object inside the copied tree, or one capturing such an object, acts
+        // on the copy, as the listeners a scene file saves do.
+        static Delegate MapListener(Delegate call, Dictionary<object, object> map)
+        {
+            object target = call.Target, mapped;
+            if (target == null) return call;
+            if (target is Object) mapped = MapValue(target, map);
+            else
+            {
+                mapped = target.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+                bool captured = false;
+                foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    object value = f.GetValue(target), copy;
+                    if (value is Object && map.TryGetValue(value, out copy)) { f.SetValue(mapped, copy); captured = true; }
+                }
+                if (!captured) mapped = target;
+            }
+            return mapped == target ? call : Delegate.CreateDelegate(call.GetType(), mapped, call.Method);
         }
     }
 

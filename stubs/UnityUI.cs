@@ -31,7 +31,12 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
-        internal UnityEvent Copy() { UnityEvent e = new UnityEvent(); e.listeners.AddRange(listeners); return e; }
+        internal UnityEvent Copy(Func<Delegate, Delegate> mapListener)
+        {
+            UnityEvent e = new UnityEvent();
+            foreach (UnityAction call in listeners) e.listeners.Add((UnityAction)mapListener(call));
+            return e;
+        }
     }
 }
 

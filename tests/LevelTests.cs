@@ -159,6 +159,20 @@ public class LevelTests
     }
 
     [Fact]
+    public void NoLivesScreenQuitsToTheMainMenu()
+    {
+        Host.Fresh();
+        LevelCounter.SetLives(0);
+        Host.StartLevel();
+        Engine.Step();
+        Host.Press("Quit");
+        Engine.Step();
+        Assert.Equal(1, Application.loadedLevel);
+        Assert.True(GameController.inst == null);
+        Assert.Equal(0, LevelCounter.activeMenu);
+    }
+
+    [Fact]
     public void ReachingThePortalShowsTheWinScreenAndSavesTheResult()
     {
         Host.Fresh();
@@ -170,6 +184,8 @@ public class LevelTests
             Engine.Run(0.3f);
         }
         row[row.Length - 1].GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 8f);
+        Engine.Run(0.2f);
+        Host.Press("OK");
         Engine.Run(1f);
         Assert.NotNull(GameObject.Find("WinCanvas"));
         Engine.Run(6.5f);
@@ -187,6 +203,10 @@ public class LevelTests
         Assert.True(Host.Buttons("Continue").Single().enabled);
         Assert.Contains(Analytics.events, e => e.Key == "levelWin_1" && (string)e.Value["trophy"] == "Gold");
         Host.NoErrors();
+        Host.Press("Continue");
+        Engine.Step();
+        Assert.Equal(1, Application.loadedLevel);
+        Assert.True(GameController.inst == null);
     }
 
     [Fact]
@@ -242,6 +262,8 @@ public class LevelTests
         Engine.Step();
         Assert.True(GameObject.Find("Store").activeSelf);
         Assert.Single(Host.Notices());
+        Host.Press("Close");
+        Assert.Null(Object.FindObjectOfType<PopulateStore>());
     }
 
     [Fact]
@@ -268,16 +290,19 @@ public class LevelTests
         GameObject stone = null;
         Levels.Start(() =>
         {
-            GameObject trigger = Levels.Marker("NoticeTrigger", new Vector3(0f, 0.5f, 5f), typeof(BoxCollider));
-            trigger.GetComponent<BoxCollider>().isTrigger = true;
-            TriggerInfoNotice notice = trigger.AddComponent<TriggerInfoNotice>();
-            notice.infoNotice = GameController.inst == null ? Scenes.InfoNoticePrefab() : GameController.inst.infoNotice;
-            notice.text = "Watch outNEWthe meteor!";
+            Scenes.NoticeTrigger(new Vector3(0f, 0.5f, 5f), "Watch outNEWthe meteor!");
             stone = Scenes.Domino("Stone", null, new Vector3(0f, 0.5f, 2f));
         });
         stone.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 10f);
         Engine.Run(0.4f);
         Assert.Equal("Watch out\nthe meteor!", Host.NoticeText(Host.Notices().Single()));
         Assert.Null(GameObject.Find("NoticeTrigger"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Single(Host.Buttons("OK"));
+        Assert.Empty(Host.Buttons("Cancel"));
+        Host.Press("OK");
+        Engine.Step();
+        Assert.Empty(Host.Notices());
+        Assert.Equal(1f, Time.timeScale);
     }
 }

@@ -53,7 +53,7 @@ public class StartAndSaveTests
         Assert.True(GameObject.Find("InvalidCopyNotice").activeSelf);
         Assert.False(File.Exists(file));
         Assert.Equal(0, Application.loadedLevel);
-        Object.FindObjectOfType<OBBPreloader>().QuitGame();
+        Host.Press("Quit");
         Assert.True(Engine.quitRequested);
     }
 

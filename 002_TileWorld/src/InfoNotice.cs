@@ -2,9 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Popup with a text, an optional image and the buttons a caller activates. Game time stands still
-/// while it is open; a pressed button closes it and gives back the time scale it found before the
-/// caller's listener runs. The Store button leaves it open under the store.
+/// Popup with a text, an optional image and the buttons a caller activates (the prefab holds them
+/// hidden). Game time stands still while it is open; a pressed button closes it and gives back the
+/// time scale it found before the caller's listener runs. The Store button leaves it open under
+/// the store.
 /// </summary>
 public class InfoNotice : MonoBehaviour
 {
@@ -36,13 +37,11 @@ public class InfoNotice : MonoBehaviour
 		Button[] buttons = { buttonOK, buttonCancel, buttonBuy, buttonTrade, buttonStore, buttonYes, buttonNo, buttonRestart, buttonExit, buttonContinue, buttonMainMenu };
 		foreach (Button button in buttons)
 		{
-			button.gameObject.SetActive(false);
 			if (button != buttonStore)
 			{
 				button.onClick.AddListener(() => Close());
 			}
 		}
-		image.gameObject.SetActive(false);
 	}
 
 	public void SetText(string newText)
