@@ -101,10 +101,12 @@ namespace UnityEngine
             }
         }
 
-        // The ray against the collider's box in its own space; spheres override this.
+        // The ray against the collider's box in its own space; spheres override this. As in Unity,
+        // a disabled collider or one on an inactive object is not in the physics scene.
         public virtual bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = new RaycastHit();
+            if (!enabled || !gameObject.activeInHierarchy) return false;
             Matrix4x4 toLocal = transform.worldToLocalMatrix;
             Vector3 o = toLocal.MultiplyPoint3x4(ray.origin), d = toLocal.MultiplyVector(ray.direction);
             Bounds b = LocalBounds;
@@ -145,6 +147,7 @@ namespace UnityEngine
         public override bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = new RaycastHit();
+            if (!enabled || !gameObject.activeInHierarchy) return false;
             Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
             float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;
             float disc = b * b - q;

@@ -157,7 +157,7 @@ public class DominoTests
     {
         Host.Fresh();
         DominoData_GravityField domino = null;
-        GameObject spark = null;
+        GameObject spark = null, behind = null;
         Levels.Start(() =>
         {
             GameObject box = Levels.Marker("FlotationBox", new Vector3(0f, 2f, 5f), typeof(BoxCollider), typeof(FloatationBox));
@@ -169,8 +169,10 @@ public class DominoTests
             script.laserBeam = Engine.MakePrefab(Scenes.Obj("Laser", null, typeof(LineRenderer)));
             spark = Scenes.Obj("sparks_1", sparks.transform, typeof(ParticleSystem));
             spark.transform.position = new Vector3(4f, 1.5f, 5f);
+            behind = Scenes.Obj("sparks_2", sparks.transform, typeof(ParticleSystem));
+            behind.transform.position = new Vector3(-3f, 1.5f, 5f);
             domino = Levels.Domino<DominoData_GravityField>("GravityDomino", new Vector3(0f, 0.5f, 5f), DominoType.Floater, false);
-            domino.availableSparks = new System.Collections.Generic.List<GameObject> { spark };
+            domino.availableSparks = new System.Collections.Generic.List<GameObject> { spark, behind };
         });
         Assert.Equal(1, domino.insideNFlotationBoxes);
         Assert.False(spark.GetComponent<Collider>().enabled);
@@ -186,6 +188,13 @@ public class DominoTests
         Assert.False(spark.activeSelf);
         Assert.True(domino.GetComponent<Rigidbody>().velocity.x > 1f);
         Assert.Same(domino.gameObject, GameController.inst.actionDomino);
+        Engine.Run(1f);
+        // Left behind, out of range: the other spark goes dark; taps on it or the used one do nothing.
+        Assert.False(behind.GetComponent<Collider>().enabled);
+        Assert.False(Object.FindObjectOfType<Sparks>().lasers[1].enabled);
+        Host.Tap(spark);
+        Host.Tap(behind);
+        Assert.True(domino.GetComponent<Rigidbody>().velocity.x > 1f);
         Engine.Run(4.1f);
         Assert.Equal(DominoState.Fallen, domino.dominoState);
         Host.NoErrors();

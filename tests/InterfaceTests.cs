@@ -65,11 +65,15 @@ public class InterfaceTests
         LevelCounter.nbOfDownresIncrements = 5;
         FPSCounter.inst.IncrementResolution();
         Assert.Equal(1144, LevelCounter.gameScreenWidth);
-        Object.FindObjectOfType<PauseGame>().gameObject.AddComponent<ToggleActive>().SetLowres();
+        ToggleActive presets = Object.FindObjectOfType<PauseGame>().gameObject.AddComponent<ToggleActive>();
+        presets.SetLowres();
         Assert.Equal(640, Screen.width);
+        SaveLoad.Load();
         Assert.Equal(360, LevelCounter.gameScreenHeight);
         MenuController.inst.SetNativeResolution();
         Assert.Equal(1920, Screen.width);
+        presets.SetHighres();
+        Assert.Equal(1080, LevelCounter.gameScreenHeight);
     }
 
     [Fact]
@@ -148,6 +152,8 @@ public class InterfaceTests
         Host.Fresh();
         Engine.LoadScene(1);
         Engine.RegisterScene(18, () => Scenes.Obj("End", null, typeof(EndSequenceToMenu)));
+        // As the last level's win screen leaves game time.
+        Time.timeScale = 0f;
         Application.LoadLevel(18);
         Engine.Run(39f);
         Assert.Equal(18, Application.loadedLevel);

@@ -12,6 +12,8 @@ public class EndSequenceToMenu : MonoBehaviour
     void Awake()
     {
         levelStartTime = Time.time;
+        // The win screen leaves game time at 0; the 40 seconds below run on it.
+        Time.timeScale = 1f;
     }
 
     void OnEnable()

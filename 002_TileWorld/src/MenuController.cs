@@ -74,12 +74,13 @@ public class MenuController : PersistentSingleton<MenuController>
 	}
 
 	/// <summary>
-	/// Makes this the game resolution and applies it.
+	/// Makes this the game resolution, saves it and applies it.
 	/// </summary>
 	public void SetResolution(int width, int height)
 	{
 		LevelCounter.gameScreenWidth = width;
 		LevelCounter.gameScreenHeight = height;
+		SaveLoad.Save();
 		Screen.SetResolution(width, height, true);
 	}
 

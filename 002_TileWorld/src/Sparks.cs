@@ -93,13 +93,13 @@ public class Sparks : MonoBehaviour
                         lasers[i].SetPosition(1, v);
                     }
                 }
-            }
-            else
-            {
-                this.DeactivateSpark(this.activeSparks[i]);
-                if (this.lasers[i] != null)
+                else
                 {
-                    lasers[i].enabled = false;
+                    this.DeactivateSpark(this.activeSparks[i]);
+                    if (this.lasers[i] != null)
+                    {
+                        lasers[i].enabled = false;
+                    }
                 }
             }
         }

@@ -16,8 +16,7 @@ public class ToggleActive : MonoBehaviour {
 
 	/* Sets the resolution to the highest available fo the device. */
 	public void SetHighres () {
-		// These arguments are handed straight to MenuController.SetResolution.
-		MenuController.inst.SetResolution(512, 512);
+		MenuController.inst.SetResolution(LevelCounter.nativeScreenWidth, LevelCounter.nativeScreenHeight);
 	}
 
 	/* Sets the resolution to a mid-tier value. */
