@@ -164,7 +164,7 @@ namespace UnityEngine
             if (c.destroyed || !c.go.activeInHierarchy) return;
             if (!c.awoken) { c.awoken = true; Send(c, "Awake", null); }
             Behaviour b = c as Behaviour;
-            if (b != null && b.enabledFlag && !b.destroyed && b.go.activeInHierarchy) Send(b, "OnEnable", null);
+            if (b != null && b.enabledFlag && !b.destroyed && b.go.activeInHierarchy) b.SendEnabled(true);
         }
 
         internal static void Sleep(GameObject go)
@@ -174,7 +174,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 Behaviour b = c as Behaviour;
-                if (b != null && b.awoken && b.enabledFlag) Send(b, "OnDisable", null);
+                if (b != null && b.awoken) b.SendEnabled(false);
                 MonoBehaviour m = c as MonoBehaviour;
                 if (m != null) StopCoroutines(m);
             }
@@ -300,7 +300,7 @@ namespace UnityEngine
             if (c != null)
             {
                 Behaviour b = c as Behaviour;
-                if (b != null && b.awoken && b.enabledFlag && c.go.activeInHierarchy && c.go.InScene) Send(b, "OnDisable", null);
+                if (b != null && b.awoken) b.SendEnabled(false);
                 if (c.awoken) Send(c, "OnDestroy", null);
                 MonoBehaviour m = c as MonoBehaviour;
                 if (m != null) StopCoroutines(m);

@@ -204,6 +204,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledFlag = true;
+        bool enableSent;
         public bool enabled
         {
             get { return enabledFlag; }
@@ -211,9 +212,16 @@ namespace UnityEngine
             {
                 if (enabledFlag == value) return;
                 enabledFlag = value;
-                if (awoken && go.activeInHierarchy && go.InScene)
-                    Engine.Send(this, value ? "OnEnable" : "OnDisable", null);
+                if (awoken && go.activeInHierarchy && go.InScene) SendEnabled(value);
             }
+        }
+
+        // OnEnable once each time the behaviour becomes enabled and active, OnDisable once after it.
+        internal void SendEnabled(bool value)
+        {
+            if (enableSent == value) return;
+            enableSent = value;
+            Engine.Send(this, value ? "OnEnable" : "OnDisable", null);
         }
     }
 

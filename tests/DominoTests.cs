@@ -20,6 +20,8 @@ public class DominoTests
         Assert.Single(Controller.checkpointsReached);
         Assert.Equal(1, checkpoints);
         Assert.True(glow.activeSelf);
+        System.Reflection.FieldInfo pushEvent = typeof(LevelCounter).GetField("OnDominoPush", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+        Assert.Single(((System.Delegate)pushEvent.GetValue(null)).GetInvocationList());
 
         Host.Tap(start.gameObject);
         Engine.Step();
