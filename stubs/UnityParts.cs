@@ -151,6 +151,8 @@ namespace UnityEngine
         public NavMeshPathStatus pathStatus = NavMeshPathStatus.PathComplete;
         public Vector3 destination { get { return target; } set { target = value; hasTarget = true; } }
         public float remainingDistance { get { return hasTarget ? (target - transform.position).magnitude : 0f; } }
+        // Paths are found at once here, so none is ever pending.
+        public bool pathPending { get { return false; } }
         internal override void EngineUpdate()
         {
             if (!hasTarget || !enabled) return;

@@ -65,21 +65,32 @@ public class CameraTests
         Host.NoErrors();
     }
 
+    static Image Hand(GameObject piece, ControlTutorialHand.ActivationType activation, float delay, GameObject fallingPiece = null)
+    {
+        Image hand = Scenes.Obj(piece.name + "Hand", null, typeof(Image)).GetComponent<Image>();
+        hand.gameObject.AddComponent<TutorialHand>().parentToFollow = piece;
+        ControlTutorialHand control = piece.AddComponent<ControlTutorialHand>();
+        control.tutorialHandGO = hand.gameObject;
+        control.activationType = activation;
+        control.activationDelay = delay;
+        control.deactivationObject = fallingPiece;
+        return hand;
+    }
+
     [Fact]
-    public void TutorialHandShowsWhileItsDominoStandsAndHidesWhenItFalls()
+    public void TutorialHandShowsWhileItsDominoStandsOrItsSparksLightAndHidesWhenItFalls()
     {
         Host.Fresh();
-        DominoData domino = null;
-        Image hand = null;
+        DominoData domino = null, early = null;
+        Image hand = null, earlyHand = null, sparksHand = null;
         Levels.Start(() =>
         {
             domino = Levels.Domino<DominoData>("HandDomino", new Vector3(0f, 0.5f, 3f), DominoType.Standard, false);
-            hand = Scenes.Obj("Hand", null, typeof(Image)).GetComponent<Image>();
-            hand.gameObject.AddComponent<TutorialHand>().parentToFollow = domino.gameObject;
-            ControlTutorialHand control = domino.gameObject.AddComponent<ControlTutorialHand>();
-            control.tutorialHandGO = hand.gameObject;
-            control.activationType = ControlTutorialHand.ActivationType.Standing;
-            control.activationDelay = 0.5f;
+            hand = Hand(domino.gameObject, ControlTutorialHand.ActivationType.Standing, 0.5f);
+            early = Levels.Domino<DominoData>("EarlyDomino", new Vector3(3f, 0.5f, 3f), DominoType.Standard, false);
+            earlyHand = Hand(early.gameObject, ControlTutorialHand.ActivationType.Standing, 1f);
+            GameObject spark = Levels.Marker("HandSpark", new Vector3(-3f, 1.5f, 3f), typeof(SphereCollider));
+            sparksHand = Hand(spark, ControlTutorialHand.ActivationType.Sparks, 0.5f, domino.gameObject);
         });
         Assert.False(hand.enabled);
         Engine.Run(0.6f);
@@ -87,9 +98,15 @@ public class CameraTests
         float scale = hand.transform.localScale.x;
         Assert.InRange(scale, 0.8f, 1.2f);
         Assert.Equal(new Vector3(0.2f, 1.5f, 1.1f), ((RectTransform)hand.transform).anchoredPosition3D);
+        // A piece that falls while its delay runs keeps its hand hidden; a lit spark shows its hand.
+        Levels.Topple(early);
+        Engine.Run(1f);
+        Assert.False(earlyHand.enabled);
+        Assert.True(sparksHand.enabled);
         Levels.Topple(domino);
         Engine.Run(0.1f);
         Assert.False(hand.enabled);
+        Assert.False(sparksHand.enabled);
         Host.NoErrors();
     }
 

@@ -76,12 +76,13 @@ public class DominoTests
     public void CraterDominoFloatsToTheCraterAndATapLaunchesItTheCurrentWay()
     {
         Host.Fresh();
-        DominoData_Crater domino = null;
+        DominoData_Crater domino = null, later = null;
         CraterData crater = null;
         Levels.Start(() =>
         {
             crater = Crater("Crater_01", new Vector3(0f, 0f, 4f), false);
             domino = Levels.Domino<DominoData_Crater>("CraterDomino", new Vector3(0f, 0.5f, 1f), DominoType.Crater);
+            later = Levels.Domino<DominoData_Crater>("LaterCraterDomino", new Vector3(-20f, 0.5f, 1f), DominoType.Crater);
         });
         Levels.Topple(domino);
         Engine.Step();
@@ -103,6 +104,11 @@ public class DominoTests
         Assert.True(domino.GetComponent<Rigidbody>().velocity.x > 1f);
         Assert.False(crater.isAlive);
         Assert.False(crater.gameObject.activeSelf);
+        // With no live crater left, a toppled crater domino just falls.
+        Levels.Topple(later);
+        Engine.Step();
+        Assert.Equal(DominoState.Fallen, later.dominoState);
+        Assert.False(Levels.Glow(later, "LaterCraterDominoGlow").activeSelf);
         Host.NoErrors();
     }
 
@@ -183,7 +189,11 @@ public class DominoTests
         Assert.Equal(DominoSubState.Floating_ReadyToShoot, domino.dominoSubState);
         Engine.Run(0.1f);
         Assert.True(spark.GetComponent<Collider>().enabled);
-        Assert.True(Object.FindObjectOfType<Sparks>().lasers[0].enabled);
+        LineRenderer laser = Object.FindObjectOfType<Sparks>().lasers[0];
+        Assert.True(laser.enabled);
+        // From the domino at height 1.5 to 1.5 units past the spark.
+        Assert.Equal(new Vector3(domino.transform.position.x, 1.5f, domino.transform.position.z), laser.points[0]);
+        Assert.True((laser.points[1] - new Vector3(5.5f, 1.5f, 5f)).magnitude < 0.05f, "laser ends at " + laser.points[1]);
 
         Host.Tap(spark);
         Engine.Step();

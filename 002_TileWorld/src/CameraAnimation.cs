@@ -54,9 +54,9 @@ public class CameraAnimation : MonoBehaviour
 				Vector3 originToDestination = destination-origin;
 				float totalLength = originToDestination.magnitude;
 				// und in wie viele Segmente zerlegt werden muss
-				int numPartitions = (int)(totalLength/divLength);
+				int numPartitions = Mathf.Max(1, (int)(totalLength/divLength));
 				// Example: a 10 unit segment with divLength 4 gives 2 partitions of 5 units,
-				// points at 0 and 5.
+				// points at 0 and 5; a segment shorter than divLength keeps its start point.
 				float oldLength = totalLength/numPartitions;
 				// generiere Punkte, die zusaetzlich in diesem Segment liegen
 				for (int j = 0; j < numPartitions; j++)

@@ -39,7 +39,7 @@ public class ControlTutorialHand : MonoBehaviour {
 	}
 
 	void Start () {
-		if (deactivationType == DeactivationType.Sparks) {
+		if (deactivationType == DeactivationType.Sparks || activationType == ActivationType.Sparks) {
 			StartCoroutine(GetSparksCollider());
 		}
 	}
@@ -108,10 +108,13 @@ public class ControlTutorialHand : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The delay uses scaled time, so a paused time scale also pauses the countdown.
+	/// The delay uses scaled time, so a paused time scale also pauses the countdown; a piece that
+	/// fell meanwhile keeps its hand hidden.
 	/// </summary>
 	IEnumerator ActivateWithDelay () {
 		yield return new WaitForSeconds(activationDelay);
-		tutorialHand.ActivateHand();
+		if (activeUpdate) {
+			tutorialHand.ActivateHand();
+		}
 	}
 }

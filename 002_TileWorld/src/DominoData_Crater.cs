@@ -12,6 +12,7 @@ public class DominoData_Crater : DominoData_Floatable
     protected CraterData activeCraterScript;
     protected Vector3 goalOffset;
     protected bool dominoInsideForceField;
+    protected bool teleportRunning;
 
     protected AnalyticsFunnelStep analyticsFunnelStep;
 
@@ -29,14 +30,15 @@ public class DominoData_Crater : DominoData_Floatable
     }
 
     /// <summary>
-    /// Stops the crater indicator as well, so activeCraterScript must already be set; the base
-    /// returns early when not floating, but the lines below still run.
+    /// Stops the crater indicator as well, when a crater was set; the base returns early when not
+    /// floating, but the lines below still run.
     /// </summary>
     public override void RemoveFloating(bool setFallen = true)
     {
         base.RemoveFloating(setFallen);
 
-        activeCraterScript.StopIndicatorToggling();
+        if (activeCraterScript != null)
+            activeCraterScript.StopIndicatorToggling();
 
         dominoInsideForceField = false;
 
@@ -52,8 +54,8 @@ public class DominoData_Crater : DominoData_Floatable
         yield return new WaitForSeconds(gravityDuration);
 		
         SetFloating(0.5f);
-        SetActiveCrater();
         ActivateParticleEffect(true);
+        SetActiveCrater();
     }
 
     protected override void HandleToppling()
@@ -63,15 +65,14 @@ public class DominoData_Crater : DominoData_Floatable
         {
             SetFloating(0.5f);
             dominoSubState = DominoSubState.Floating_Free;
-            SetActiveCrater();
             ActivateParticleEffect(true);
+            SetActiveCrater();
         }
     }
 
     /// <summary>
     /// Picks the nearest crater whose isAlive is set; shortestDist starts at -1 so the first live
-    /// crater is always taken. With no live crater, activeCraterScript keeps its earlier value and
-    /// may be null.
+    /// crater is always taken. With no live crater left, the domino drops back to normal physics.
     /// </summary>
     protected void SetActiveCrater()
     {
@@ -89,6 +90,12 @@ public class DominoData_Crater : DominoData_Floatable
                 activeCrater = activeCraterScript.gameObject;
                 goalOffset = activeCraterScript.goalOffsetA;
             }
+        }
+
+        if (shortestDist < 0)
+        {
+            RemoveFloating();
+            return;
         }
 
         activeCraterScript.StartIndicatorToggling();
@@ -208,6 +215,7 @@ public class DominoData_Crater : DominoData_Floatable
 
         float sizePercentage = 0f;
 
+        teleportRunning = true;
         DeactivateParticleEffect();
 
         //do the first shrink
@@ -275,9 +283,10 @@ public class DominoData_Crater : DominoData_Floatable
             {
                 if (Input.GetMouseButtonDown(0))
                 {
-                    // Only a click that hits this domino's enlarged click collider counts.
+                    // Only a click that hits this domino's enlarged click collider counts, and none
+                    // while a teleport runs.
                     ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-                    if (bigCollider != null && bigCollider.GetComponent<Collider>().Raycast(ray, out rayHit, 1000f))
+                    if (!teleportRunning && bigCollider != null && bigCollider.GetComponent<Collider>().Raycast(ray, out rayHit, 1000f))
                     {
                         if (analyticsFunnelStep != null)
                         {

@@ -174,6 +174,17 @@ public class DominoData_GravityField : DominoData_Floatable
                         if (!availableSparks.Contains(clickedSpark))
                             break;
 
+                        //set it to be moving towards the clicked gravity untill it hits the ground
+                        Vector3 sparksPosition = clickedSpark.transform.position;
+                        // Aims at the spark's position moved to 0.75 above the domino's start
+                        // height.
+                        sparksPosition.y = initialPosition.y + 0.75f;
+                        Vector3 diff = sparksPosition - transform.position;
+
+                        //make sure that we aren't accidentally clicking a far away spark to do projection
+                        if (diff.sqrMagnitude > sparksScript.distanceRadius * sparksScript.distanceRadius)
+                            break;
+
                         if (analyticsFunnelStep != null)
                         {
                             if (clickedSpark.name == "sparks_1")
@@ -191,17 +202,6 @@ public class DominoData_GravityField : DominoData_Floatable
 
                         //set the drag of the domino
                         rigidBody.drag = 0.15f;
-
-                        //set it to be moving towards the clicked gravity untill it hits the ground
-                        Vector3 sparksPosition = clickedSpark.transform.position;
-                        // Aims at the spark's position moved to 0.75 above the domino's start
-                        // height.
-                        sparksPosition.y = initialPosition.y + 0.75f;
-                        Vector3 diff = sparksPosition - transform.position;
-
-                        //make sure that we aren't accidentally clicking a far away spark to do projection
-                        if (diff.sqrMagnitude > sparksScript.distanceRadius * sparksScript.distanceRadius)
-                            break;
 						
                         dominoSubState = DominoSubState.Floating_Free;
                         // Turns the current velocity toward the spark before adding the impulse,

@@ -55,6 +55,7 @@ public class FollowPath : MonoBehaviour {
 
 		// Steers toward where the body will be in 1.5 s, so it turns early instead of overshooting
 		// each goal.
+		myVelocity = rigidBody.velocity;
 		Vector3 predictedPosition = transform.position + myVelocity * 1.5f;
 		Vector3 desiredVelocity = goalPosition - predictedPosition;
 

@@ -504,7 +504,11 @@ public class GameController : PersistentSingleton<GameController>
 			{
 				dragons = 0;
 			}
+			// A queued hint waits for the reloaded level, not this one.
+			string queuedHintText = showHintText;
+			showHintText = string.Empty;
 			GatherData();
+			showHintText = queuedHintText;
 		}
 
 		ShowLoading();

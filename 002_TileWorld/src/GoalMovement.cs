@@ -40,7 +40,8 @@ public class GoalMovement : MonoBehaviour {
         for (int i = 0; i < patrolPointsParent.transform.childCount; i++) {
             patrolPoints.Add(patrolPointsParent.transform.GetChild(i).position);
         }
-        patrolPointsIndex = 0;
+        // Start picks twice (SetChasing, then PickGoal), so from -1 its first goal is index 1.
+        patrolPointsIndex = -1;
     }
 
     void Start() {
@@ -50,8 +51,7 @@ public class GoalMovement : MonoBehaviour {
     }
     
     void PickGoal() {
-        // Advances before use, so the first goal picked is index 1, or 0 when there is a single
-        // point.
+        // Advances before use and wraps to 0 past the last point.
         patrolPointsIndex++;
         if (patrolPointsIndex > patrolPoints.Count - 1) {
             patrolPointsIndex = 0;
@@ -112,9 +112,8 @@ public class GoalMovement : MonoBehaviour {
                 SetChasing(false);
             }
         } else { //if patrolling... picking new goals
-            // Also true while a path is still pending and remainingDistance reads low, which can
-            // skip goals.
-            if (agent.remainingDistance < 0.5) {
+            // Not while a path is still pending, when remainingDistance may read low.
+            if (!agent.pathPending && agent.remainingDistance < 0.5) {
                 PickGoal();
             }
         }

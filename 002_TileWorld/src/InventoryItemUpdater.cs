@@ -20,7 +20,7 @@ public class InventoryItemUpdater : MonoBehaviour {
 
 		switch (itemType) {
 			case StoreItemType.Bonus_Slowmo:
-			LevelCounter.OnBonusTimeChange -= UpdateText;
+			LevelCounter.OnBonusSlowmoChange -= UpdateText;
 			LevelCounter.OnBonusSlowmoChange += UpdateText;
 			break;
 

@@ -74,8 +74,7 @@ public class Sparks : MonoBehaviour
             }
             if (activeSparks[i] != null)
             {
-                // The distance argument is not used here; the range is always distanceRadius.
-                if ((domino.transform.position - this.activeSparks[i].transform.position).sqrMagnitude <= this.distanceRadius * this.distanceRadius)
+                if ((domino.transform.position - this.activeSparks[i].transform.position).sqrMagnitude <= distance * distance)
                 {
                     this.ActivateSpark(this.activeSparks[i], true);
                     if (this.lasers[i] != null)
@@ -86,9 +85,10 @@ public class Sparks : MonoBehaviour
                         Vector3 v = activeSparks[i].transform.position - domino.transform.position;
                         // The laser runs from the domino at height 1.5 to 1.5 units past the
                         // spark.
-                        v.y = 1.5f;
-                        v += v.normalized * 1.5f;
+                        v.y = 0f;
+                        v = v.normalized * 1.5f;
                         v += activeSparks[i].transform.position;
+                        v.y = 1.5f;
                         lasers[i].SetPosition(0, position);
                         lasers[i].SetPosition(1, v);
                     }
