@@ -271,6 +271,7 @@ public class DominoData_Crater : DominoData_Floatable
         rigidBody.AddTorque(torqueAxis * activeCraterScript.shootStrength * 10);
 
         RemoveFloating();
+        teleportRunning = false;
     }
 
     protected override void Update()
