@@ -27,12 +27,12 @@ public class LittleDragon : MonoBehaviour
 
     void Awake()
     {
-        this.rigidBody = base.GetComponent<Rigidbody>();
-        this.orientation = base.transform.forward;
+        this.rigidBody = this.GetComponent<Rigidbody>();
+        this.orientation = this.transform.forward;
         this.resampledPathPositions = new List<Vector3>();
         this.smoothedPath = new List<Vector3>();
-        this.anim = base.GetComponent<Animation>();
-        this.defaultHeight = base.transform.position.y;
+        this.anim = this.GetComponent<Animation>();
+        this.defaultHeight = this.transform.position.y;
     }
 
     void Start()
@@ -73,14 +73,14 @@ public class LittleDragon : MonoBehaviour
         // resampled points are needed for any smoothing.
         for (int k = 0; k < this.resampledPathPositions.Count - 2; k++)
         {
-            Vector3 a = (this.resampledPathPositions[k + 1] - this.resampledPathPositions[k]) * 0.5f + this.resampledPathPositions[k];
-            Vector3 b = (this.resampledPathPositions[k + 2] - this.resampledPathPositions[k + 1]) * 0.5f + this.resampledPathPositions[k + 1];
-            Vector3 c = ((b - a) * 0.5f + a + resampledPathPositions[k + 1]) * 0.5f;
-            this.smoothedPath.Add(a);
-            this.smoothedPath.Add(c);
+            Vector3 firstMidpoint = (this.resampledPathPositions[k + 1] - this.resampledPathPositions[k]) * 0.5f + this.resampledPathPositions[k];
+            Vector3 secondMidpoint = (this.resampledPathPositions[k + 2] - this.resampledPathPositions[k + 1]) * 0.5f + this.resampledPathPositions[k + 1];
+            Vector3 roundedCorner = ((secondMidpoint - firstMidpoint) * 0.5f + firstMidpoint + resampledPathPositions[k + 1]) * 0.5f;
+            this.smoothedPath.Add(firstMidpoint);
+            this.smoothedPath.Add(roundedCorner);
             if (k == resampledPathPositions.Count - 3)
             {
-                this.smoothedPath.Add(b);
+                this.smoothedPath.Add(secondMidpoint);
             }
         }
         this.smoothedPath.Add(resampledPathPositions[resampledPathPositions.Count - 1]);
@@ -98,10 +98,10 @@ public class LittleDragon : MonoBehaviour
             Vector3 newTarget = PersistentSingleton<GameController>.inst.currentCheckpoint;
             newPosition.y = defaultHeight;
             newTarget.y = defaultHeight;
-            base.transform.position = newPosition;
-            base.transform.LookAt(newTarget, Vector3.up);
+            this.transform.position = newPosition;
+            this.transform.LookAt(newTarget, Vector3.up);
         }
-        this.goalPosition = base.transform.position;
+        this.goalPosition = this.transform.position;
     }
 
     public void PushDomino(GameObject domino)
@@ -118,11 +118,11 @@ public class LittleDragon : MonoBehaviour
         // Approach height goes from 1.8 when defaultHeight is 4.5 or more down to 1.1 when it is 3
         // or less.
         this.goalPosition.y = Mathf.Lerp(1.8f, 1.1f, Mathf.InverseLerp(4.5f, 3f, defaultHeight));
-        Vector3 v = this.goalPosition - base.transform.position;
+        Vector3 toGoal = this.goalPosition - this.transform.position;
         // The goal is moved 10 units past the domino so the creature flies through it instead of
         // stopping at it.
-        v += v.normalized * 10f;
-        this.goalPosition = base.transform.position + v;
+        toGoal += toGoal.normalized * 10f;
+        this.goalPosition = this.transform.position + toGoal;
     }
 
 	/// <summary>
@@ -131,31 +131,31 @@ public class LittleDragon : MonoBehaviour
 	/// </summary>
 	private Vector3 FindClosestPathPoint(Vector3 inputPosition, int offset = -2)
     {
-        float num = -1f;
-        int num2 = -1;
+        float shortestSqrDistance = -1f;
+        int closestIndex = -1;
         for (int i = 0; i < this.smoothedPath.Count; i++)
         {
-            Vector3 lhs = this.smoothedPath[i];
-            Vector3 lhs2 = inputPosition;
-            lhs.y = 0f;
-            lhs2.y = 0f;
-            float sqrMagnitude = (lhs - lhs2).sqrMagnitude;
-            if (num < 0f || sqrMagnitude < num)
+            Vector3 flatPoint = this.smoothedPath[i];
+            Vector3 flatInput = inputPosition;
+            flatPoint.y = 0f;
+            flatInput.y = 0f;
+            float sqrDistance = (flatPoint - flatInput).sqrMagnitude;
+            if (shortestSqrDistance < 0f || sqrDistance < shortestSqrDistance)
             {
-                num = sqrMagnitude;
-                num2 = i;
+                shortestSqrDistance = sqrDistance;
+                closestIndex = i;
             }
         }
-        num2 += offset;
-        if (num2 < 0)
+        closestIndex += offset;
+        if (closestIndex < 0)
         {
-            num2 = 0;
+            closestIndex = 0;
         }
-        if (num2 > this.smoothedPath.Count - 1)
+        if (closestIndex > this.smoothedPath.Count - 1)
         {
-            num2 = this.smoothedPath.Count - 1;
+            closestIndex = this.smoothedPath.Count - 1;
         }
-        return this.smoothedPath[num2];
+        return this.smoothedPath[closestIndex];
     }
     
     IEnumerator FindGoal()
@@ -180,20 +180,20 @@ public class LittleDragon : MonoBehaviour
     void FixedUpdate()
     {
         // Steers from a point one second of velocity ahead, which damps overshoot.
-        Vector3 vector = base.transform.position + (this.rigidBody.velocity * 1f);
-        Vector3 forward = this.goalPosition - vector;
-        forward = forward.normalized * this.steerSpeed * Time.deltaTime;
-        Debug.DrawRay(base.gameObject.transform.position + new Vector3(0, 5, 0), forward * 5f);
-        float sqrMagnitude = (goalPosition - base.transform.position).sqrMagnitude;
+        Vector3 predictedPosition = this.transform.position + (this.rigidBody.velocity * 1f);
+        Vector3 steer = this.goalPosition - predictedPosition;
+        steer = steer.normalized * this.steerSpeed * Time.deltaTime;
+        Debug.DrawRay(this.gameObject.transform.position + new Vector3(0, 5, 0), steer * 5f);
+        float goalSqrDistance = (goalPosition - this.transform.position).sqrMagnitude;
         // Force scale goes from 2000 within 3 units of the goal up to 50000 at 10 units or more.
-        float sqrMagnitude2 = Mathf.Lerp(2000f, 50000f, Mathf.InverseLerp(9f, 100f, sqrMagnitude));
-        this.rigidBody.AddForce(forward * sqrMagnitude2);
+        float forceScale = Mathf.Lerp(2000f, 50000f, Mathf.InverseLerp(9f, 100f, goalSqrDistance));
+        this.rigidBody.AddForce(steer * forceScale);
         this.rigidBody.velocity = Vector3.ClampMagnitude(this.rigidBody.velocity, this.maxSpeed);
-        Vector3 v = this.rigidBody.velocity;
-        v.y = 0f;
+        Vector3 flatVelocity = this.rigidBody.velocity;
+        flatVelocity.y = 0f;
         // Heading is only updated above a small horizontal speed, so near-stops keep the last
         // heading.
-        if (v.sqrMagnitude > 0.5f)
+        if (flatVelocity.sqrMagnitude > 0.5f)
         {
             this.orientation = this.rigidBody.velocity;
             this.orientation.y = 0f;
@@ -201,27 +201,27 @@ public class LittleDragon : MonoBehaviour
         }
         if (this.doOrient)
         {
-            Vector3 a = base.transform.forward + base.transform.position;
+            Vector3 lookTarget = this.transform.forward + this.transform.position;
             if (this.pushMode)
             {
-                a = this.goalPosition;
-                a.y = Mathf.Lerp(base.transform.position.y, a.y, 0.2f);
+                lookTarget = this.goalPosition;
+                lookTarget.y = Mathf.Lerp(this.transform.position.y, lookTarget.y, 0.2f);
             }
             else if (PersistentSingleton<GameController>.inst.actionDomino != null && PersistentSingleton<GameController>.inst.actionDomino.activeSelf)
             {
-                a = PersistentSingleton<GameController>.inst.actionDomino.transform.position;
-                a.y = Mathf.Lerp(base.transform.position.y, a.y, 0.2f);
+                lookTarget = PersistentSingleton<GameController>.inst.actionDomino.transform.position;
+                lookTarget.y = Mathf.Lerp(this.transform.position.y, lookTarget.y, 0.2f);
             }
-            Vector3 forward2 = (a - base.transform.position).normalized;
-            Quaternion b = Quaternion.LookRotation(forward2);
+            Vector3 lookDirection = (lookTarget - this.transform.position).normalized;
+            Quaternion lookRotation = Quaternion.LookRotation(lookDirection);
             // Turning is 4x faster when already facing the target and 1x when facing away.
-            float d = Mathf.Lerp(1f, 4f, Mathf.InverseLerp(-1f, 1f, Vector3.Dot(base.transform.forward, forward2)));
-            base.transform.rotation = Quaternion.Slerp(base.transform.rotation, b, Time.deltaTime * d);
+            float turnSpeed = Mathf.Lerp(1f, 4f, Mathf.InverseLerp(-1f, 1f, Vector3.Dot(this.transform.forward, lookDirection)));
+            this.transform.rotation = Quaternion.Slerp(this.transform.rotation, lookRotation, Time.deltaTime * turnSpeed);
         }
         if (this.pushMode)
         {
-            Vector3 v2 = base.transform.position - this.goalDomino.transform.position;
-            float dominoSqrDistance = v2.sqrMagnitude;
+            Vector3 toDomino = this.transform.position - this.goalDomino.transform.position;
+            float dominoSqrDistance = toDomino.sqrMagnitude;
             if (dominoSqrDistance < 15f && this.anim.IsPlaying("fly forward"))
             {
                 this.anim.CrossFade("fly attack 2", 0.2f);
@@ -242,10 +242,10 @@ public class LittleDragon : MonoBehaviour
                 this.anim.CrossFade("fly forward", 0.25f);
             }
             // Hover bob; its amplitude shrinks as defaultHeight rises.
-            float d2 = Mathf.Sin(Time.time * 2f) / (this.defaultHeight - 0.5f);
-            Vector3 v3 = base.transform.position;
-            v3.y = this.defaultHeight + d2;
-            this.rigidBody.MovePosition(v3);
+            float bob = Mathf.Sin(Time.time * 2f) / (this.defaultHeight - 0.5f);
+            Vector3 hoverPosition = this.transform.position;
+            hoverPosition.y = this.defaultHeight + bob;
+            this.rigidBody.MovePosition(hoverPosition);
         }
     }
 }
