@@ -54,25 +54,25 @@ public class CraterData : MonoBehaviour
     #region Template methods
     void Awake()
     {
-        this.shootDirections = new System.Collections.Generic.List<UnityEngine.GameObject>();
-        this.directionIndicators = new System.Collections.Generic.List<UnityEngine.GameObject>();
+        this.shootDirections = new List<GameObject>();
+        this.directionIndicators = new List<GameObject>();
         this.shootDirections.Add(this.shootDirection);
         this.shootDirections.Add(this.shootDirectionB);
-        this.levelStartTime = UnityEngine.Time.time;
+        this.levelStartTime = Time.time;
         this.currentState = this.initialState;
         // visualState starts in step with currentState but lags each later switch by 0.85 seconds.
         this.visualState = this.initialState;
 
-        this.goalOffsetA = new UnityEngine.Vector3(0f, this.lowerHeight, 0f);
-        this.goalOffsetB = new UnityEngine.Vector3(0f, this.upperHeight, 0f);
+        this.goalOffsetA = new Vector3(0f, this.lowerHeight, 0f);
+        this.goalOffsetB = new Vector3(0f, this.upperHeight, 0f);
 
-        this.particleSystems = new System.Collections.Generic.List<UnityEngine.ParticleSystem>();
+        this.particleSystems = new List<ParticleSystem>();
         // Assumes this object and every direct child carry a ParticleSystem; a child without one
         // adds null and SetParticleStates then throws.
-        this.particleSystems.Add(base.gameObject.GetComponent<UnityEngine.ParticleSystem>());
-        for (int i = 0; i < base.transform.childCount; i++)
+        this.particleSystems.Add(this.gameObject.GetComponent<ParticleSystem>());
+        for (int i = 0; i < this.transform.childCount; i++)
         {
-            this.particleSystems.Add(base.transform.GetChild(i).gameObject.GetComponent<UnityEngine.ParticleSystem>());
+            this.particleSystems.Add(this.transform.GetChild(i).gameObject.GetComponent<ParticleSystem>());
         }
 
         this.SetParticleStates();
@@ -88,12 +88,12 @@ public class CraterData : MonoBehaviour
                 this.directionIndicators.Add(null);
                 continue;
             }
-            UnityEngine.Vector3 lhs = this.shootDirections[i].transform.position - base.transform.position;
+            Vector3 toTarget = this.shootDirections[i].transform.position - this.transform.position;
             // Places the indicator 1 unit short of the target, raised 0.5. Example: a target 5
             // units away puts it 4 units out along that line.
-            UnityEngine.Vector3 position = lhs.normalized * (lhs.magnitude - 1f) + new UnityEngine.Vector3(0f, 0.5f, 0f) + base.transform.position;
-            GameObject item = UnityEngine.Object.Instantiate(this.directionIndicatorPFB, position, UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
-            this.directionIndicators.Add(item);
+            Vector3 position = toTarget.normalized * (toTarget.magnitude - 1f) + new Vector3(0f, 0.5f, 0f) + this.transform.position;
+            GameObject indicator = Instantiate(this.directionIndicatorPFB, position, Quaternion.identity) as GameObject;
+            this.directionIndicators.Add(indicator);
         }
         
         StopIndicatorToggling();
@@ -101,7 +101,7 @@ public class CraterData : MonoBehaviour
 
     public void StartIndicatorToggling()
     {
-        directionIndicatorToggleTimer = UnityEngine.Time.time;
+        directionIndicatorToggleTimer = Time.time;
         // Shows whichever indicator the index points at, which is 0 after StopIndicatorToggling.
         directionIndicators[directionIndicatorsIndex].SetActive(true);
     }
@@ -192,7 +192,7 @@ public class CraterData : MonoBehaviour
 
     IEnumerator SetVisualState()
     {
-        yield return new UnityEngine.WaitForSeconds(0.85f);
+        yield return new WaitForSeconds(0.85f);
         this.visualState = !this.visualState;
     }
     #endregion
