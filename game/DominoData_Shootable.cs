@@ -43,7 +43,7 @@ public class DominoData_Shootable : DominoData_Floatable
     /// After 0.1 s, shoots the clicked body toward shootDirectionObject with a fixed upward tilt of
     /// 0.5; uses rayHit from the click, which a later raycast could overwrite.
     /// </summary>
-    private IEnumerator temp()
+    private IEnumerator ShootAfterDelay()
     {
         yield return new WaitForSeconds(0.1f);
 
@@ -79,7 +79,7 @@ public class DominoData_Shootable : DominoData_Floatable
                         if (PersistentSingleton<MenuController>.inst != null)	//if moblin version
                             PersistentSingleton<MenuController>.inst.PlaySound(PersistentSingleton<GameController>.inst.clickSound);
 
-                        StartCoroutine(temp());
+                        StartCoroutine(ShootAfterDelay());
                     }
                 }
             }
