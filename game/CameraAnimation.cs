@@ -113,12 +113,12 @@ public class CameraAnimation : MonoBehaviour
 	private void Start()
 	{
 		// suche CameraPath-Bezeichnung
-		GameObject temp = GameObject.Find("CameraPath");
+		GameObject pathParent = GameObject.Find("CameraPath");
 		// fuege jeweiligen Eltern-Stein der jeweilig aktiven Camera-WaySpheres hinzu
-		for (int i = 0; i < temp.transform.childCount; i++)
+		for (int i = 0; i < pathParent.transform.childCount; i++)
 		{
 			// goals is filled but only the path children below drive the flight.
-			goals.Add(temp.transform.GetChild(i).gameObject.transform.position);
+			goals.Add(pathParent.transform.GetChild(i).gameObject.transform.position);
 		}
 		// Vorbereitung fuer das spaetere Verfahren zur Wegglaettung mit Catmull-Rom
 		this.cameraPath = GameObject.Find("CameraPath");
@@ -214,8 +214,7 @@ public class CameraAnimation : MonoBehaviour
 			
 			// Scans forward from the last index; progress only increases during one flight, so
 			// earlier points need no recheck.
-			int j = 0;
-			j = this.currPathIndex;
+			int j = this.currPathIndex;
 			while (j < this.smoothedPath.Count)
 			{
 				if (desiredDistance-this.pathDistances[j] < 0)
