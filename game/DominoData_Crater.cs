@@ -222,13 +222,13 @@ public class DominoData_Crater : DominoData_Floatable
         StartCoroutine(TimeUtil.ChangeFloatOverTime(3.75f, 0.01f, 0.12f,
             delegate (float x)
             {
-                sizePercentage = (float)x;
+                sizePercentage = x;
             }));
 
         while (launchSequence < 1)
         {
             transform.localScale = new Vector3(sizePercentage, sizePercentage, sizePercentage);
-            if (sizePercentage == (0.01f))
+            if (sizePercentage == 0.01f)
             {
                 launchSequence++;
             }
@@ -247,13 +247,13 @@ public class DominoData_Crater : DominoData_Floatable
         StartCoroutine(TimeUtil.ChangeFloatOverTime(0.01f, 3.75f, 0.12f,
             delegate (float x)
             {
-                sizePercentage = (float)x;
+                sizePercentage = x;
             }));
 
         while (launchSequence < 2)
         {
             transform.localScale = new Vector3(sizePercentage, sizePercentage, sizePercentage);
-            if (sizePercentage == (3.75f))
+            if (sizePercentage == 3.75f)
             {
                 launchSequence++;
             }
