@@ -40,7 +40,7 @@ public class EndSequenceToMenu : MonoBehaviour
     {
         LevelCounter.activeMenu = 0;
         // Scene index 1 is the scene the other loaders here also open.
-        UnityEngine.Application.LoadLevel(1);
+        Application.LoadLevel(1);
     }
 
     void Update()

@@ -21,7 +21,7 @@ public class OBBPreloader : MonoBehaviour
         expPath = GooglePlayDownloader.GetExpansionFilePath();
         if (expPath == null)
         {
-            UnityEngine.Debug.Log("OBB loading failed. External storage is not available!");
+            Debug.Log("OBB loading failed. External storage is not available!");
         }
         string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
 
@@ -40,7 +40,7 @@ public class OBBPreloader : MonoBehaviour
         }
         if (mainPath != null) 
         {
-            UnityEngine.Application.LoadLevel(1);
+            Application.LoadLevel(1);
         }
 
         if (mainPath == null)
@@ -52,7 +52,7 @@ public class OBBPreloader : MonoBehaviour
     
     public void QuitGame()
     {
-        UnityEngine.Application.Quit();
+        Application.Quit();
     }
     
     protected IEnumerator CheckForMainPath()
@@ -73,19 +73,18 @@ public class OBBPreloader : MonoBehaviour
         {
             downloadStarted = true;
             string newUrl = "file://" + mainpath;
-            int num = 0;
             // Loads the downloaded file through a file URL; scene 1 only opens if that load has no
             // error.
-            WWW www = WWW.LoadFromCacheOrDownload(newUrl, num);
+            WWW www = WWW.LoadFromCacheOrDownload(newUrl, 0);
             yield return www;
             if (www.error == null)
             {
-                UnityEngine.Application.LoadLevel(1);
+                Application.LoadLevel(1);
             }
         }
         else
         {
-            UnityEngine.Application.LoadLevel(1);
+            Application.LoadLevel(1);
         }
     }
 }
