@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class FloatationBox : MonoBehaviour
 {
-    public FloatationBox()
-    {
-    }
-
     void OnTriggerExit(Collider other)
     {
         DominoData_GravityField domino = other.GetComponent<DominoData_GravityField>();

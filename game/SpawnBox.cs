@@ -7,10 +7,6 @@ public class SpawnBox : MonoBehaviour
 {
     public bool spawnPointClear;
 
-    public SpawnBox()
-    {
-    }
-
     void Start()
     {
         this.spawnPointClear = true;
