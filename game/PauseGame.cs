@@ -80,7 +80,7 @@ public class PauseGame : MonoBehaviour {
 			PersistentSingleton<MenuController>.inst.PlaySound(soundRestart);
 		}
 		// Recomputed at confirm time, since the clock may have moved on while the dialog was open.
-		var hasLostLive = LevelCounter.currentTime > 5 ? true : false;
+		var hasLostLive = LevelCounter.currentTime > 5;
 		PersistentSingleton<GameController>.inst.GameOver(false, true, hasLostLive);
 	}
 
