@@ -80,17 +80,17 @@ public class Sparks : MonoBehaviour
                     if (this.lasers[i] != null)
                     {
                         lasers[i].enabled = true;
-                        Vector3 position = domino.transform.position;
-                        position.y = 1.5f;
-                        Vector3 v = activeSparks[i].transform.position - domino.transform.position;
+                        Vector3 laserStart = domino.transform.position;
+                        laserStart.y = 1.5f;
+                        Vector3 laserEnd = activeSparks[i].transform.position - domino.transform.position;
                         // The laser runs from the domino at height 1.5 to 1.5 units past the
                         // spark.
-                        v.y = 0f;
-                        v = v.normalized * 1.5f;
-                        v += activeSparks[i].transform.position;
-                        v.y = 1.5f;
-                        lasers[i].SetPosition(0, position);
-                        lasers[i].SetPosition(1, v);
+                        laserEnd.y = 0f;
+                        laserEnd = laserEnd.normalized * 1.5f;
+                        laserEnd += activeSparks[i].transform.position;
+                        laserEnd.y = 1.5f;
+                        lasers[i].SetPosition(0, laserStart);
+                        lasers[i].SetPosition(1, laserEnd);
                     }
                 }
                 else
