@@ -126,11 +126,11 @@ public class DominoData_Crater : DominoData_Floatable
         Vector2 dominoPosition2D = new Vector2(transform.position.x, transform.position.z);
         Vector2 xzDiff = craterPosition2D - dominoPosition2D;
 
-        float force = xzDiff.magnitude;
+        float craterDistance = xzDiff.magnitude;
         // Strength fades with horizontal distance: full craterAttractionStrength at 1 unit or
         // closer, zero at craterAttractionDistance or beyond. With distance 10 and strength 20, a
         // domino 5.5 units away gets about 10.
-        float toBeaddedForce = Mathf.Lerp(0, activeCraterScript.craterAttractionStrength, Mathf.InverseLerp(activeCraterScript.craterAttractionDistance, 1, force));
+        float toBeaddedForce = Mathf.Lerp(0, activeCraterScript.craterAttractionStrength, Mathf.InverseLerp(activeCraterScript.craterAttractionDistance, 1, craterDistance));
 
         goalPosition = activeCrater.transform.position + goalOffset;
         Vector3 diff = goalPosition - transform.position;
@@ -179,7 +179,7 @@ public class DominoData_Crater : DominoData_Floatable
         if (toBeaddedForce <= 0.0001f)
             RemoveFloating();
 
-        if (force <= activeCraterScript.forceFieldRadius)
+        if (craterDistance <= activeCraterScript.forceFieldRadius)
         {
             dominoInsideForceField = true;
         }
@@ -187,7 +187,7 @@ public class DominoData_Crater : DominoData_Floatable
         // After it has once entered the field, leaving it brings a return force toward the centre
         // plus a sideways part, both growing with how far the predicted position, a second ahead,
         // lies outside the radius.
-        if (dominoInsideForceField && force > activeCraterScript.forceFieldRadius)
+        if (dominoInsideForceField && craterDistance > activeCraterScript.forceFieldRadius)
         {
             Vector3 consideredPosition = transform.position + rigidBody.velocity;
             Vector3 diffTest = activeCrater.transform.position - consideredPosition;
